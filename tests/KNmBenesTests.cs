@@ -15,6 +15,15 @@ namespace KNmBenesBD.Tests
             this.server = server;
         }
 
+        /* Adds each record to the provider through AS_ApplyUpdates */
+        private static void Apply(IAppServer app, string providerName, params string[] records)
+        {
+            object ownerData = null;
+            int errorCount;
+            foreach (string record in records)
+                app.AS_ApplyUpdates(providerName, record, 0, out errorCount, ref ownerData);
+        }
+
         [Fact]
         public void CallBeforeSetAppserverIsComError()
         {
@@ -130,9 +139,7 @@ namespace KNmBenesBD.Tests
             using (KNmBenes benes = server.Connect("ana"))
             {
                 IAppServer app = benes;
-                object ownerData = null;
-                int errorCount;
-                app.AS_ApplyUpdates("names", "r1", 0, out errorCount, ref ownerData);
+                Apply(app, "names", "r1");
                 Assert.Contains("names", ((string)app.AS_GetProviderNames()).Split('\n'));
             }
         }
@@ -143,10 +150,8 @@ namespace KNmBenesBD.Tests
             using (KNmBenes benes = server.Connect("ana"))
             {
                 IAppServer app = benes;
+                Apply(app, "params", "r1", "r2");
                 object ownerData = null;
-                int errorCount;
-                app.AS_ApplyUpdates("params", "r1", 0, out errorCount, ref ownerData);
-                app.AS_ApplyUpdates("params", "r2", 0, out errorCount, ref ownerData);
                 Assert.Equal(2, app.AS_GetParams("params", ref ownerData));
             }
         }
@@ -157,10 +162,8 @@ namespace KNmBenesBD.Tests
             using (KNmBenes benes = server.Connect("ana"))
             {
                 IAppServer app = benes;
+                Apply(app, "rows", "r0", "r1");
                 object ownerData = null;
-                int errorCount;
-                app.AS_ApplyUpdates("rows", "r0", 0, out errorCount, ref ownerData);
-                app.AS_ApplyUpdates("rows", "r1", 0, out errorCount, ref ownerData);
                 Assert.Equal("r1", app.AS_RowRequest("rows", 1, 0, ref ownerData));
             }
         }
