@@ -62,8 +62,10 @@ namespace KNmBenesBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // Replaces the channel without closing the previous one, so calling this again leaves
-            // the old channel to be cleaned up elsewhere.
+            // The previous channel is aborted before it is replaced, so its connection is released
+            // at once even when it has faulted.
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new ServiceWrapper<IKNmBenesWCF>(valueA, valueB).Channel;
         }
 
