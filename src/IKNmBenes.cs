@@ -15,7 +15,7 @@ namespace KNmBenesBD
     public interface IKNmBenes
     {
         /* Seleccina el Server y su puerto, esta función debe ser ejecutada de primero */
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string server, string port);
 
         /* INicio de sesion de la aplicación que se debe ejecutar siempre despues de Set_Appserver */
         Int32 ProgramLogin(object p_data_in, out object p_data_out, out String p_txtError);

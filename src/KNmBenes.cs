@@ -30,8 +30,8 @@ namespace KNmBenesBD
         private object  g_data_in;
         private object  g_data_out;
         private String  g_Txterror;
-        private String g_valueA;
-        private String g_valueB;
+        private String g_server;
+        private String g_port;
 
         /// <summary>
         /// Text shown to the user for timeouts and, in several methods, for communication faults in
@@ -49,7 +49,7 @@ namespace KNmBenesBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_server, g_port);
             // A login result of 1 is treated as failure and aborts the retry with the server's
             // error text; any other value lets the retry go ahead.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -58,15 +58,15 @@ namespace KNmBenesBD
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string server, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_server = server;
+            g_port = port;
             // The previous channel is aborted before it is replaced, so its connection is released
             // at once even when it has faulted.
             if (com != null)
                 ((IClientChannel)com).Abort();
-            com = new ServiceWrapper<IKNmBenesWCF>(valueA, valueB).Channel;
+            com = new ServiceWrapper<IKNmBenesWCF>(server, port).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
