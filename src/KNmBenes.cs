@@ -478,14 +478,10 @@ namespace KNmBenesBD
 
         public Int32 GenerarRMT(object pDataIN)
         {
-            object arrData;
-
             try
             {
-                arrData = (Object[])pDataIN;
-                // Casts pDataIN to an object array, and casts again when calling the service; a
-                // null input gets past both casts and goes to the service as null.
-                return com.GenerarRMT((Object[])arrData);
+                // A null input gets past the cast and goes to the service as null.
+                return com.GenerarRMT((Object[])pDataIN);
             }
             catch (FaultException exc)
             {
